@@ -19,5 +19,17 @@ namespace Widgets.Core
         MinimizeStart = Minimize | Start,
         MinimizeCenter = Minimize | Center,
         MinimizeEnd = Minimize | End,
+
+        // The names the Ext layouts read: sides, stretching by weight, and an overflow flag.
+        None = Default,
+        Left = Start,
+        Top = Start,
+        Right = End,
+        Bottom = End,
+        Stretch = Maximize,
+        Fill = Maximize | Fixed,
+        Leave = MinimizeEnd,
+        Distributed = MinimizeCenter,
+        Overflow = 1 << 7,
     }
 }
