@@ -4,7 +4,7 @@ using Android.Print;
 using Android.Webkit;
 using Android.Widget;
 using System;
-using Utils;
+using Widgets.Utils;
 using Widgets.Core;
 using Widgets.Droid;
 using static Android.Manifest;
@@ -50,7 +50,7 @@ namespace Widgets.Browser.Droid
 			browser.Progress = 0;
 			browser.CanPrint = true;
 
-			ViewExtentions.BasicSubscriptions(browser, this, _factory, _disposables);
+			ViewExtentions.BasicSubscriptions(this, browser, _factory, _disposables);
 
 			browser.UrlValue.Subscribe(OnUrlChanged, _disposables);
 

@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using CameraView.Droid;
 using System.Linq;
-using Utils;
+using Widgets.Utils;
 using Widgets.Core;
 using Widgets.Droid;
 
@@ -36,7 +36,7 @@ namespace Widgets.Camera.Droid
             var widget = WidgetValue.Value;
             if (widget != null)
             {
-                widget.BasicSubscriptions(this, _factory, _disposables);
+                this.BasicSubscriptions(widget, _factory, _disposables);
                 WidgetUtils.Subscribe(widget.ScanModeValue, OnScanModeChanged, _disposables);
                 WidgetUtils.Subscribe(widget.TorchValue, OnTorchChanged, _disposables);
             }
@@ -80,17 +80,17 @@ namespace Widgets.Camera.Droid
         {
             switch (mode)
             {
-                case CameraScannerWidgetMode.Auto:
-                    SetScanMode(CameraScannerViewMode.Auto);
+                case CameraScannerWidgetMode.None:
+                    SetScanMode(CameraScannerViewMode.None);
                     break;
-                case CameraScannerWidgetMode.QRCode:
-                    SetScanMode(CameraScannerViewMode.QRCode);
+                case CameraScannerWidgetMode.TextOnly:
+                    SetScanMode(CameraScannerViewMode.TextOnly);
                     break;
-                case CameraScannerWidgetMode.TextAndBarCode:
-                    SetScanMode(CameraScannerViewMode.TextAndBarCode);
+                case CameraScannerWidgetMode.BarcodeAndText:
+                    SetScanMode(CameraScannerViewMode.BarcodeAndText);
                     break;
-                case CameraScannerWidgetMode.BarCode:
-                    SetScanMode(CameraScannerViewMode.BarCode);
+                case CameraScannerWidgetMode.BarcodeOnly:
+                    SetScanMode(CameraScannerViewMode.BarcodeOnly);
                     break;
             }
         }

@@ -52,7 +52,7 @@ namespace Widgets.Droid
             var density = _factory.Density;
             var path = new Path();
             var start = u.StartPoint;
-            path.MoveTo((float)u.StartPoint.x * density, (float)u.StartPoint.y * density);
+            path.MoveTo((float)u.StartPoint.X * density, (float)u.StartPoint.Y * density);
             foreach (var segment in u.Segments)
             {
                 switch (segment)
@@ -60,13 +60,13 @@ namespace Widgets.Droid
                     case Polyline polyline:
                         foreach (var point in polyline.Points)
                         {
-                            path.LineTo((float)point.x * density, (float)point.y * density);
+                            path.LineTo((float)point.X * density, (float)point.Y * density);
                             start = point;
                         }
                         break;
 
                     case Line line:
-                        path.LineTo((float)line.Point.x * density, (float)line.Point.y * density);
+                        path.LineTo((float)line.Point.X * density, (float)line.Point.Y * density);
                         start = line.Point;
                         break;
 

@@ -41,7 +41,7 @@ namespace Widgets.Droid
             return (_paint.MeasureText(text, 0, text.Length) / _density, h / _density);
         }
 
-        public (float width, float height) MeasureText(string text, float size)
+        public (float W, float H) MeasureText(string text, float size)
         {
             _textView.Text = text;
             _textView.SetTextSize(ComplexUnitType.Px, size * _density);

@@ -41,6 +41,7 @@ namespace Widgets.Droid
             // Подписка, что изменился контент у виджета
             widget.ContentValue.Changed += OnWidgetContentChanged;
             _disposables.Add(() => widget.ContentValue.Changed -= OnWidgetContentChanged);
+            OnWidgetContentChanged();
         }
 
         private void OnWidgetContentChanged()

@@ -117,13 +117,13 @@ namespace Widgets.Droid
                 case TextInputWidget.InputTypes.Password:
                     InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
                     break;
-                case TextInputWidget.InputTypes.NumericalAndPunctuation:
+                case TextInputWidget.InputTypes.Numeric:
                     InputType = InputTypes.ClassPhone;
                     break;
                 case TextInputWidget.InputTypes.Email:
                     InputType = InputTypes.TextVariationEmailAddress | InputTypes.ClassText;
                     break;
-                case TextInputWidget.InputTypes.Default:
+                case TextInputWidget.InputTypes.Normal:
                 default:
                     InputType = InputTypes.ClassText;
                     break;

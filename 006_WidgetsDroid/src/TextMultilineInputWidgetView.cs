@@ -31,7 +31,13 @@ namespace Widgets.Droid
             SetMaxLines(100);
 
             TextChanged += TextInputWidgetView_TextChanged;
+            KeyPress += TextMultilineInputWidgetView_KeyPress;
             WidgetValue.Changed += OnWidgetChanged;
+        }
+
+        private void TextMultilineInputWidgetView_KeyPress(object sender, View.KeyEventArgs e)
+        {
+            e.Handled = false;
         }
 
         private void TextInputWidgetView_TextChanged(object sender, TextChangedEventArgs e)
@@ -66,6 +72,7 @@ namespace Widgets.Droid
             widget.TextSizeValue.Subscribe(OnTextSizeChanged, _disposables);
             widget.TextColorValue.Subscribe(OnTextColorChanged, _disposables);
             widget.FontValue.Subscribe(OnFontChanged, _disposables);
+            widget.InputTypeValue.Subscribe(OnInputTypeChanged, _disposables);
             _disposables.Add(widget.ClearFocus.Add(OnClearFocusCallback));
             _disposables.Add(widget.RequestFocus.Add(OnRequestFocusCallback));
             _disposables.Add(widget.SelectAll.Add(OnSelectAllCallback));
@@ -98,6 +105,26 @@ namespace Widgets.Droid
         private void OnTextSizeChanged(float value)
         {
             TextSize = value;
+        }
+
+        private void OnInputTypeChanged(TextInputWidget.InputTypes value)
+        {
+            switch (value)
+            {
+                case TextInputWidget.InputTypes.Password:
+                    InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
+                    break;
+                case TextInputWidget.InputTypes.Numeric:
+                    InputType = InputTypes.ClassPhone;
+                    break;
+                case TextInputWidget.InputTypes.Email:
+                    InputType = InputTypes.TextVariationEmailAddress | InputTypes.ClassText;
+                    break;
+                case TextInputWidget.InputTypes.Normal:
+                default:
+                    InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine;
+                    break;
+            }
         }
 
         private void OnClearFocusCallback()

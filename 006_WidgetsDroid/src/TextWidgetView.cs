@@ -83,28 +83,28 @@ namespace Widgets.Droid
             GravityFlags gravity = 0;
             switch (textAlignHorizontal)
             {
-                case TextAlignment.Left:
+                case TextAlignment.Start:
                     gravity |= GravityFlags.Left;
                     break;
                 case TextAlignment.Center:
-                case TextAlignment.Justify:
+                case TextAlignment.Stretch:
                     gravity |= GravityFlags.Center;
                     break;
-                case TextAlignment.Right:
+                case TextAlignment.End:
                     gravity |= GravityFlags.Right;
                     break;
             }
             
             switch (textAlignVertical)
             {
-                case TextAlignment.Right:
+                case TextAlignment.End:
                     gravity |= GravityFlags.Bottom;
                     break;
                 case TextAlignment.Center:
-                case TextAlignment.Justify:
+                case TextAlignment.Stretch:
                     gravity |= GravityFlags.CenterVertical;
                     break;
-                case TextAlignment.Left:
+                case TextAlignment.Start:
                     gravity |= GravityFlags.Top;
                     break;
             }

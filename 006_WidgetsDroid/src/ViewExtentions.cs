@@ -50,7 +50,7 @@ namespace Widgets.Droid
             return text;
         }
 
-        internal static void ReturnViewChildren(this ViewFactory factory, FrameLayout view)
+        internal static void ReturnViewChildren(this FrameLayout view, ViewFactory factory)
         {
             List<View> views = new List<View>();
             for (int i = 0; i < view.ChildCount; i++)
@@ -68,7 +68,7 @@ namespace Widgets.Droid
             }
         }
 
-        public static void BasicSubscriptions<TView>(this AWidget widget, TView view, ViewFactory factory,
+        public static void BasicSubscriptions<TView>(this TView view, AWidget widget, ViewFactory factory,
             Utils.CompositeDisposable disposables) where TView : View, IWidgetView
         {
             disposables.Add(WidgetUtils.Subscribe(widget.PositionValue, () => view.ApplyPosition(view.Widget, factory)));

@@ -1,6 +1,6 @@
 /*
  * A multiline text entry with the same hint, text, styled size, color, font and focus callbacks as
- * the single-line entry. It has no input type and no accept or cancel callbacks.
+ * the single-line entry, and an input type. It has no accept or cancel callbacks.
  */
 using System.Collections.Generic;
 
@@ -38,6 +38,12 @@ namespace Widgets.Core
             set => FontValue.Value = value;
         }
 
+        public TextInputWidget.InputTypes InputType
+        {
+            get => InputTypeValue.Value;
+            set => InputTypeValue.Value = value;
+        }
+
         public readonly BindableValue<string> HintValue = new BindableValue<string>();
         public readonly BindableValue<string> TextValue = new BindableValue<string>();
         /// <summary>
@@ -46,6 +52,7 @@ namespace Widgets.Core
         public readonly StyledBindableValue<float> TextSizeValue = new StyledBindableValue<float>(16);
         public readonly StyledBindableValue<RgbaColor> TextColorValue = new StyledBindableValue<RgbaColor>(RgbaColors.Black);
         public readonly StyledBindableValue<IFont> FontValue = new StyledBindableValue<IFont>();
+        public readonly BindableValue<TextInputWidget.InputTypes> InputTypeValue = new BindableValue<TextInputWidget.InputTypes>(TextInputWidget.InputTypes.Normal);
 
         public readonly BindableCallback RequestFocus = new BindableCallback();
         public readonly BindableCallback ClearFocus = new BindableCallback();

@@ -1,0 +1,276 @@
+/*
+ * The stand-in's host: what Android itself does around an app. One main thread with a
+ * SynchronizationContext runs every posted action; the host starts activities, passes taps,
+ * typing and keys to them, answers permission requests, and prints the screen. The device program
+ * and the tests drive the app through it. Each start loads the app anew in its own load context,
+ * so a start is a fresh process for the app's static state.
+ */
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using Permission = Android.Content.PM.Permission;
+
+namespace Android.Host
+{
+    public static class AndroidHost
+    {
+        public const int ScreenWidth = 720;
+        public const int ScreenHeight = 1280;
+        public const float Density = 2;
+
+        private static BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        private static volatile bool _executing;
+        private static long _lastWork;
+
+        public static readonly List<Activity> Activities = new List<Activity>();
+        public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        public static readonly List<string> Lines = new List<string>();
+        public static Context Application { get; private set; } = new Context();
+        public static bool GrantPermissions { get; set; } = true;
+        public static bool ScreenOn { get; set; } = true;
+        public static string? CameraImage { get; set; }
+        public static View? Focused { get; internal set; }
+        public static bool Ended { get; private set; }
+        public static Activity? TopActivity => Activities.LastOrDefault();
+
+        /// <summary>Loads the app from its folder in a new load context and gives its launcher activity.</summary>
+        public static Type FindLauncher(string appAssemblyPath)
+        {
+            var context = new AppLoadContext(Path.GetDirectoryName(Path.GetFullPath(appAssemblyPath))!);
+            var assembly = context.LoadFromAssemblyPath(Path.GetFullPath(appAssemblyPath));
+            return assembly.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+        }
+
+        /// <summary>Starts the main thread and, on it, the activity as the launcher does.</summary>
+        public static void Start(Type activityType)
+        {
+            Stop();
+            _queue = new BlockingCollection<Action>();
+            Activities.Clear();
+            GrantedPermissions.Clear();
+            lock (Lines)
+                Lines.Clear();
+            Application = new Context();
+            GrantPermissions = true;
+            ScreenOn = true;
+            CameraImage = null;
+            Focused = null;
+            Ended = false;
+            var queue = _queue;
+            new Thread(() => Loop(queue)) { IsBackground = true, Name = "main" }.Start();
+            Post(() => Application.StartActivity(new Intent(Application, activityType)));
+            WaitIdle();
+        }
+
+        public static void Stop() => _queue.CompleteAdding();
+
+        private static void Loop(BlockingCollection<Action> queue)
+        {
+            SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+            foreach (var action in queue.GetConsumingEnumerable())
+            {
+                _executing = true;
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Log($"[crash] {e}");
+                }
+                finally
+                {
+                    Interlocked.Exchange(ref _lastWork, Environment.TickCount64);
+                    _executing = false;
+                }
+            }
+        }
+
+        public static void Post(Action action)
+        {
+            Interlocked.Exchange(ref _lastWork, Environment.TickCount64);
+            if (!_queue.IsAddingCompleted)
+                _queue.Add(action);
+        }
+
+        /// <summary>Runs the action on the main thread, then waits until the app is idle.</summary>
+        public static T Run<T>(Func<T> func)
+        {
+            var result = default(T);
+            Post(() => result = func());
+            WaitIdle();
+            return result!;
+        }
+
+        public static void Run(Action action) => Run(() => { action(); return 0; });
+
+        /// <summary>Waits until the main thread has had nothing to do for a while.</summary>
+        public static void WaitIdle(int quietMs = 150, int timeoutMs = 15000)
+        {
+            var end = Environment.TickCount64 + timeoutMs;
+            while (Environment.TickCount64 < end)
+            {
+                if (_queue.Count == 0 && !_executing && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
+                    return;
+                Thread.Sleep(10);
+            }
+        }
+
+        public static void Log(string line)
+        {
+            lock (Lines)
+                Lines.Add(line);
+            Console.WriteLine(line);
+        }
+
+        internal static void StartActivity(Intent intent)
+        {
+            if (intent.Component == null)
+            {
+                Log($"[intent] {intent}");
+                return;
+            }
+            Post(() =>
+            {
+                var activity = (Activity)Activator.CreateInstance(intent.Component)!;
+                activity.Intent = intent;
+                Activities.Add(activity);
+                activity.Create();
+            });
+        }
+
+        internal static void Finished(Activity activity)
+        {
+            Activities.Remove(activity);
+            Ended = Activities.Count == 0;
+        }
+
+        internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
+        {
+            var grant = GrantPermissions;
+            Post(() =>
+            {
+                if (grant)
+                    GrantedPermissions.UnionWith(permissions);
+                var results = permissions.Select(_ => grant ? Permission.Granted : Permission.Denied).ToArray();
+                activity.OnRequestPermissionsResult(requestCode, permissions, results);
+            });
+        }
+
+        private static View? Content => TopActivity?.Decor;
+
+        public static void Tap(float x, float y) => Run(() => TapAt(x * Density, y * Density));
+
+        /// <summary>Taps the middle of the view showing the text (or hint), scrolled into sight first.</summary>
+        public static bool Tap(string text)
+        {
+            var found = Run(() =>
+            {
+                var view = Shown(Content).FirstOrDefault(v => TextOf(v) == text);
+                if (view == null)
+                    return false;
+                for (var parent = view.Parent; parent != null; parent = parent.Parent)
+                {
+                    if (parent is ScrollView scroll)
+                    {
+                        var top = view.ScreenY - scroll.ScreenY;
+                        if (top < 0 || top + view.Height > scroll.Height)
+                            scroll.ScrollY = Math.Max(0, scroll.ScrollY + (int)top);
+                    }
+                }
+                TapAt(view.ScreenX + view.Width / 2f, view.ScreenY + view.Height / 2f);
+                return true;
+            });
+            return found;
+        }
+
+        private static void TapAt(float x, float y)
+        {
+            var target = Content?.DispatchDown(x, y);
+            target?.OnTouchEvent(new MotionEvent(MotionEventActions.Up, x - target.ScreenX, y - target.ScreenY));
+        }
+
+        /// <summary>Sets the text of the focused field, as typing does.</summary>
+        public static void Type(string text) => Run(() =>
+        {
+            if (Focused is EditText edit)
+                edit.Text = text;
+        });
+
+        public static void Enter() => Run(() => Focused?.RaiseKeyPress(Keycode.Enter));
+
+        public static void Back() => Run(() => TopActivity?.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)));
+
+        /// <summary>One line per visible view: type, x, y, width and height in dp, and its text or hint.</summary>
+        public static string Screen() => Run(() =>
+        {
+            var screen = new StringBuilder();
+            foreach (var view in Shown(Content))
+            {
+                var depth = 0;
+                for (var parent = view.Parent; parent != null && parent != Content; parent = parent.Parent)
+                    depth++;
+                var text = TextOf(view);
+                screen.Append(' ', depth * 2).Append($"{view.GetType().Name} {view.ScreenX / Density:0},{view.ScreenY / Density:0},{view.Width / Density:0},{view.Height / Density:0}");
+                screen.AppendLine(string.IsNullOrEmpty(text) ? "" : $" \"{text}\"");
+            }
+            return screen.ToString();
+        });
+
+        public static IEnumerable<View> Shown(View? view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible || view.Width <= 0 || view.Height <= 0)
+                yield break;
+            if (view != Content)
+                yield return view;
+            if (view is ViewGroup group)
+            {
+                for (var i = 0; i < group.ChildCount; i++)
+                {
+                    foreach (var child in Shown(group.GetChildAt(i)))
+                        yield return child;
+                }
+            }
+        }
+
+        private static string? TextOf(View view) => view switch
+        {
+            TextView text => string.IsNullOrEmpty(text.Text) ? text.Hint : text.Text,
+            Webkit.WebView web => web.Url,
+            _ => null,
+        };
+
+        private class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object? state) => AndroidHost.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object? state) => d(state);
+        }
+
+        private class AppLoadContext : AssemblyLoadContext
+        {
+            private readonly string _folder;
+
+            public AppLoadContext(string folder)
+            {
+                _folder = folder;
+            }
+
+            protected override Assembly? Load(AssemblyName name)
+            {
+                var path = Path.Combine(_folder, name.Name + ".dll");
+                return name.Name != typeof(AndroidHost).Assembly.GetName().Name && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+    }
+}
