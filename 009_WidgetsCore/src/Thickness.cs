@@ -1,6 +1,7 @@
 /*
  * Thickness is the space on each side of a widget; one number gives the same space on all four.
- * Alignment pairs an AlignmentType with the weight that grids share their free space by.
+ * Alignment pairs an AlignmentType with the weight that grids share their free space by; a widget's
+ * default alignment stretches with weight 1.
  */
 namespace Widgets.Core
 {
@@ -27,7 +28,7 @@ namespace Widgets.Core
 
     public readonly struct Alignment
     {
-        public static readonly Alignment Default = new Alignment(AlignmentType.Default);
+        public static readonly Alignment Default = new Alignment(AlignmentType.Stretch);
         public static readonly Alignment Center = new Alignment(AlignmentType.Center);
 
         public readonly AlignmentType Type;
