@@ -84,7 +84,7 @@ namespace Android.Hardware
                 if (Frames.TryGetValue(path, out var frame))
                     return frame;
                 using var image = SKBitmap.Decode(path);
-                using var scaled = image.Resize(new SKImageInfo(size.Width, size.Height), SKFilterQuality.Medium);
+                using var scaled = image.Resize(new SKImageInfo(size.Width, size.Height), new SKSamplingOptions(SKFilterMode.Linear));
                 frame = new byte[size.Width * size.Height * 3 / 2];
                 Array.Fill(frame, (byte)128, size.Width * size.Height, size.Width * size.Height / 2);
                 for (var y = 0; y < size.Height; y++)

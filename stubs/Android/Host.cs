@@ -55,6 +55,8 @@ namespace Android.Host
         public static void Start(Type activityType)
         {
             Stop();
+            // The app's personal folder is HOME, as Android gives each app a folder of its own.
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetEnvironmentVariable("HOME"));
             _queue = new BlockingCollection<Action>();
             Activities.Clear();
             GrantedPermissions.Clear();
