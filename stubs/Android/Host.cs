@@ -2,12 +2,14 @@
  * The stand-in's host: what Android itself does around an app. One main thread with a
  * SynchronizationContext runs every posted action; the host starts activities, passes taps,
  * typing and keys to them, answers permission requests, and prints the screen. The device program
- * and the tests drive the app through it. Each start loads the app anew in its own load context,
+ * and the tests drive the app through it. The app is idle when the main thread has had nothing to do
+ * for a while and no HTTP request is on its way. Each start loads the app anew in its own load context,
  * so a start is a fresh process for the app's static state.
  */
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -31,6 +33,26 @@ namespace Android.Host
         private static BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private static volatile bool _executing;
         private static long _lastWork;
+        private static int _requests;
+
+        static AndroidHost()
+        {
+            _queue.CompleteAdding();
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(new Observer<KeyValuePair<string, object?>>(OnHttpEvent));
+            }));
+        }
+
+        private static void OnHttpEvent(KeyValuePair<string, object?> e)
+        {
+            if (e.Key.EndsWith("HttpRequestOut.Start"))
+                Interlocked.Increment(ref _requests);
+            else if (e.Key.EndsWith("HttpRequestOut.Stop"))
+                Interlocked.Decrement(ref _requests);
+            Interlocked.Exchange(ref _lastWork, Environment.TickCount64);
+        }
 
         public static readonly List<Activity> Activities = new List<Activity>();
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
@@ -74,11 +96,17 @@ namespace Android.Host
             WaitIdle();
         }
 
-        public static void Stop() => _queue.CompleteAdding();
+        /// <summary>Ends the app as a killed process ends: its activities go, and its thread stops.</summary>
+        public static void Stop()
+        {
+            if (!_queue.IsAddingCompleted)
+                Run(() => Activities.ToList().ForEach(a => a.Finish()));
+            _queue.CompleteAdding();
+        }
 
         private static void Loop(BlockingCollection<Action> queue)
         {
-            SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+            SynchronizationContext.SetSynchronizationContext(new MainThreadContext(queue));
             foreach (var action in queue.GetConsumingEnumerable())
             {
                 _executing = true;
@@ -98,11 +126,19 @@ namespace Android.Host
             }
         }
 
-        public static void Post(Action action)
+        public static void Post(Action action) => Post(_queue, action);
+
+        private static void Post(BlockingCollection<Action> queue, Action action)
         {
             Interlocked.Exchange(ref _lastWork, Environment.TickCount64);
-            if (!_queue.IsAddingCompleted)
-                _queue.Add(action);
+            try
+            {
+                queue.Add(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The app has ended: its work is dropped.
+            }
         }
 
         /// <summary>Runs the action on the main thread, then waits until the app is idle.</summary>
@@ -122,7 +158,7 @@ namespace Android.Host
             var end = Environment.TickCount64 + timeoutMs;
             while (Environment.TickCount64 < end)
             {
-                if (_queue.Count == 0 && !_executing && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
+                if (_queue.Count == 0 && !_executing && _requests == 0 && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
                     return;
                 Thread.Sleep(10);
             }
@@ -252,9 +288,36 @@ namespace Android.Host
             _ => null,
         };
 
+        private class Observer<T> : IObserver<T>
+        {
+            private readonly Action<T> _onNext;
+
+            public Observer(Action<T> onNext)
+            {
+                _onNext = onNext;
+            }
+
+            public void OnNext(T value) => _onNext(value);
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnCompleted()
+            {
+            }
+        }
+
         private class MainThreadContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object? state) => AndroidHost.Post(() => d(state));
+            private readonly BlockingCollection<Action> _queue;
+
+            public MainThreadContext(BlockingCollection<Action> queue)
+            {
+                _queue = queue;
+            }
+
+            public override void Post(SendOrPostCallback d, object? state) => AndroidHost.Post(_queue, () => d(state));
 
             public override void Send(SendOrPostCallback d, object? state) => d(state);
         }

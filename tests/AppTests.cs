@@ -1,0 +1,216 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Android.Host;
+using Server;
+using Xunit;
+
+/// <summary>The app's jobs, run as Android runs them: the host starts StartUpActivity and takes taps, typing and keys.</summary>
+[Collection("host")]
+public class AppTests : IDisposable
+{
+    private const string Isbn = "9780306406157";
+    private readonly CatalogueServer _server = new CatalogueServer(Path.Combine(AppContext.BaseDirectory, "catalogue.json"));
+
+    public AppTests()
+    {
+        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        _server.Start(port);
+        Environment.SetEnvironmentVariable("BRALENIA_API_URL", $"http://127.0.0.1:{port}");
+    }
+
+    public void Dispose()
+    {
+        AndroidHost.Stop();
+        _server.Dispose();
+    }
+
+    private static string Screen => AndroidHost.Screen();
+
+    private static string[] Lines(string kind)
+    {
+        lock (AndroidHost.Lines)
+            return AndroidHost.Lines.Where(l => l.StartsWith($"[{kind}]")).ToArray();
+    }
+
+    /// <summary>Starts the app; past the tutorial unless it is the test's subject.</summary>
+    private static void Start(bool tutorial = false)
+    {
+        AndroidHost.Start(AndroidHost.FindLauncher(Path.Combine(AppContext.BaseDirectory, "BraleNia.dll")));
+        while (!tutorial && Screen.Contains("\"Next\""))
+            Tap("Next");
+    }
+
+    private static void Tap(string text) => Assert.True(AndroidHost.Tap(text), $"no view shows \"{text}\":\n{Screen}");
+
+    private static void Type(string field, string text)
+    {
+        Tap(field);
+        AndroidHost.Type(text);
+    }
+
+    private static void Search(string isbn, string mode = "Buy/Rent")
+    {
+        Type("ISBN", isbn);
+        Tap(mode);
+    }
+
+    [Fact]
+    public void J1StartShowsTheFirstPageAndBackOnHomeEndsTheRun()
+    {
+        Start(tutorial: true);
+        Assert.Equal("RootWidgetViewActivity", AndroidHost.TopActivity.GetType().Name);
+        Assert.Single(AndroidHost.Activities);
+        Assert.Contains("\"Welcome\"", Screen);
+        Tap("Next");
+        Tap("Next");
+        Tap("Next");
+        AndroidHost.Back();
+        Assert.True(AndroidHost.Ended);
+    }
+
+    [Fact]
+    public void J2TutorialStepsLeadHomeOnTheFirstStartOnly()
+    {
+        Start(tutorial: true);
+        Assert.Contains("Step 1 of 3", Screen);
+        Tap("Next");
+        Assert.Contains("Step 2 of 3", Screen);
+        Tap("Next");
+        Tap("Next");
+        Assert.Contains("\"Buy/Rent\"", Screen);
+        Start(tutorial: true);
+        Assert.DoesNotContain("Step 1 of 3", Screen);
+        Assert.Contains("\"Buy/Rent\"", Screen);
+    }
+
+    [Fact]
+    public void J4AnInvalidIsbnGivesAToastAndStaysHome()
+    {
+        Start();
+        Search("9780306406158");
+        Assert.Contains("[toast] Invalid ISBN", Lines("toast"));
+        Assert.Contains("\"Buy/Rent\"", Screen);
+    }
+
+    [Fact]
+    public void J5BuyResultsShowTheBookAndItsOffersCheapestFirst()
+    {
+        Start();
+        Search("978-0-306-40615-7");
+        var screen = Screen;
+        Assert.Contains("\"Signals and Systems in Practice\"", screen);
+        Assert.Contains("\"Marian Holt\"", screen);
+        Assert.Contains($"\"ISBN {Isbn}\"", screen);
+        var offers = screen.Split('\n').Where(l => l.Contains(": buy ") || l.Contains(": rent ")).Select(l => l.Split('"')[1]).ToArray();
+        Assert.Equal(new[] { "Paper Lane: buy 38.50", "Margin Books: buy 40.10", "Quire & Co: buy 42.00", "Shelfwise: rent 14.99" }, offers);
+    }
+
+    [Fact]
+    public void J5AnUnknownBookOrNoServerGivesAToastAndStaysHome()
+    {
+        Start();
+        Search("9781234567897");
+        Assert.Contains("[toast] Book not found", Lines("toast"));
+        _server.Stop();
+        Tap("9781234567897");
+        AndroidHost.Type(Isbn);
+        Tap("Buy/Rent");
+        Assert.Contains("[toast] No connection to the server", Lines("toast"));
+        Assert.Contains("\"Buy/Rent\"", Screen);
+    }
+
+    [Fact]
+    public void J6SellResultsShowTheSellOffersHighestFirst()
+    {
+        Start();
+        Search("0306406152", "Sell");
+        var offers = Screen.Split('\n').Where(l => l.Contains(": ")).Select(l => l.Split('"')[1]).ToArray();
+        Assert.Equal(new[] { "Shelfwise: sell 12.25", "Paper Lane: sell 9.75" }, offers);
+    }
+
+    [Fact]
+    public void J7AnOfferShowsTheVendorsPageAndBackReturns()
+    {
+        Start();
+        Search(Isbn);
+        Tap("Paper Lane: buy 38.50");
+        Assert.Contains("WebView 0,52,360,588 \"https://books.example/paperlane/9780306406157\"", Screen);
+        AndroidHost.Back();
+        Assert.Contains("\"Paper Lane: buy 38.50\"", Screen);
+    }
+
+    [Fact]
+    public void J8TheBookshelfKeepsBooksOverARestartAndSearchesThemAgain()
+    {
+        Start();
+        Search(Isbn);
+        Tap("Add to bookshelf");
+        Assert.Contains("\"Remove from bookshelf\"", Screen);
+        Assert.Contains("TextWidgetView 338,0,22,18 \"1\"", Screen);
+        AndroidHost.Back();
+        Assert.Contains("\"1\"", Screen);
+
+        Start();
+        Tap("Bookshelf");
+        Assert.True(Screen.Contains($"Marian Holt, 14.99, added {DateTime.Now:yyyy-MM-dd}"), Screen);
+        Tap("Signals and Systems in Practice");
+        Assert.Contains("\"Paper Lane: buy 38.50\"", Screen);
+        AndroidHost.Back();
+        Tap("Remove");
+        Assert.Contains("\"Your bookshelf is empty\"", Screen);
+        Assert.DoesNotContain("\"1\"", Screen);
+    }
+
+    [Fact]
+    public void J9FaqShowsQuestionsAndAnswersAndBackReturns()
+    {
+        Start();
+        Tap("FAQ");
+        Assert.Contains("\"How do I find a book?\"", Screen);
+        Assert.Contains("\"A list of books you keep, with the best price seen and the date you added them. Tap a book to search it again.\"", Screen);
+        AndroidHost.Back();
+        Assert.Contains("\"Buy/Rent\"", Screen);
+    }
+
+    [Fact]
+    public void J10EmailHandsTheMessageWithTheVersionsToTheMailApp()
+    {
+        Start();
+        Tap("Contact");
+        Tap("Email us");
+        Tap("Send");
+        Assert.Contains("[toast] Please write a message", Lines("toast"));
+        Type("Subject", "Prices");
+        Type("Message", "Hello");
+        Tap("Send");
+        Assert.Equal("[intent] android.intent.action.SENDTO mailto: EMAIL=support@bralenia.example SUBJECT=Prices TEXT=Hello\\n\\n--\\nApp version: 1.0.0\\nOS version: Android 10",
+            Lines("intent").Single());
+        Assert.Contains("\"Email us\"", Screen);
+    }
+
+    [Fact]
+    public void J11TappingTheIsbnCopiesIt()
+    {
+        Start();
+        Search(Isbn, "Sell");
+        Tap($"ISBN {Isbn}");
+        Assert.Equal($"[clipboard] {Isbn}", Lines("clipboard").Single());
+        Assert.Contains("[toast] ISBN copied", Lines("toast"));
+    }
+
+    [Fact]
+    public void J12PageViewsAndSearchesAreTracked()
+    {
+        Start();
+        Search(Isbn, "Sell");
+        Assert.Equal(new[] { "[analytics] page_view page=tutorial", "[analytics] page_view page=home", $"[analytics] search isbn={Isbn} mode=sell", "[analytics] page_view page=sell_results" },
+            Lines("analytics"));
+    }
+}
