@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using Android.Host;
 using Server;
+using SkiaSharp;
 using Xunit;
+using ZXing;
 
 /// <summary>The app's jobs, run as Android runs them: the host starts StartUpActivity and takes taps, typing and keys.</summary>
 [Collection("host")]
@@ -88,6 +90,37 @@ public class AppTests : IDisposable
         Start(tutorial: true);
         Assert.DoesNotContain("Step 1 of 3", Screen);
         Assert.Contains("\"Buy/Rent\"", Screen);
+    }
+
+    [Fact]
+    public void J3ACameraFrameWithAnIsbnBarcodeSearchesIt()
+    {
+        var pixels = new BarcodeWriterPixelData { Format = BarcodeFormat.EAN_13, Options = { Width = 400, Height = 200, Margin = 40 } }.Write(Isbn);
+        using var bitmap = new SKBitmap(new SKImageInfo(pixels.Width, pixels.Height, SKColorType.Bgra8888));
+        System.Runtime.InteropServices.Marshal.Copy(pixels.Pixels, 0, bitmap.GetPixels(), pixels.Pixels.Length);
+        var image = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "barcode.png");
+        File.WriteAllBytes(image, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+
+        Start();
+        Assert.Contains("CameraScannerWidgetView", Screen);
+        AndroidHost.CameraImage = image;
+        for (var i = 0; i < 50 && !Screen.Contains("Signals and Systems in Practice"); i++)
+            System.Threading.Thread.Sleep(100);
+        Assert.Contains($"\"ISBN {Isbn}\"", Screen);
+    }
+
+    [Fact]
+    public void J3ARefusedCameraGivesAToastAndTheWayToTheAppsSettings()
+    {
+        Start(tutorial: true);
+        AndroidHost.GrantPermissions = false;
+        Tap("Next");
+        Tap("Next");
+        Tap("Next");
+        Assert.Contains("[toast] Camera permission refused", Lines("toast"));
+        Assert.DoesNotContain("CameraScannerWidgetView", Screen);
+        Tap("Open settings");
+        Assert.Equal("[intent] android.settings.APPLICATION_DETAILS_SETTINGS package:com.bralenia", Lines("intent").Single());
     }
 
     [Fact]
