@@ -26,7 +26,7 @@ namespace Android.Content
         public virtual Context ApplicationContext => AndroidHost.Application;
         public AssetManager Assets { get; } = new AssetManager();
         public Java.IO.File CacheDir => new Java.IO.File(Path.GetTempPath());
-        public string PackageName => "com.bralenia";
+        public string PackageName => AndroidHost.Package.Name;
         public PackageManager PackageManager { get; } = new PackageManager();
 
         public Context CreateConfigurationContext(Configuration configuration) => new Context();
@@ -160,9 +160,7 @@ namespace Android.Content.PM
 
     public class PackageManager : Java.Lang.Object
     {
-        /// <summary>The version is the launcher activity's assembly version.</summary>
-        public PackageInfo GetPackageInfo(string packageName, int flags) =>
-            new PackageInfo { VersionName = AndroidHost.Activities.FirstOrDefault()?.GetType().Assembly.GetName().Version?.ToString(3) };
+        public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { VersionName = AndroidHost.Package.Version };
     }
 }
 

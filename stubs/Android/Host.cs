@@ -16,6 +16,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Views;
@@ -58,6 +59,7 @@ namespace Android.Host
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
         public static readonly List<string> Lines = new List<string>();
         public static Context Application { get; private set; } = new Context();
+        internal static (string Name, string? Version) Package { get; private set; }
         public static bool GrantPermissions { get; set; } = true;
         public static bool ScreenOn { get; set; } = true;
         public static string? CameraImage { get; set; }
@@ -89,6 +91,11 @@ namespace Android.Host
             ScreenOn = true;
             CameraImage = null;
             Focused = null;
+            // The app's package name and version come from its manifest, as Android reads them.
+            var manifest = Path.Combine(Path.GetDirectoryName(activityType.Assembly.Location)!, "AndroidManifest.xml");
+            var root = File.Exists(manifest) ? XElement.Load(manifest) : null;
+            Package = ((string?)root?.Attribute("package") ?? activityType.Assembly.GetName().Name!,
+                (string?)root?.Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android")));
             Ended = false;
             var queue = _queue;
             new Thread(() => Loop(queue)) { IsBackground = true, Name = "main" }.Start();

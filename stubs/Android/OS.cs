@@ -36,7 +36,6 @@ namespace Android.OS
 
         public bool IsInteractive => Android.Host.AndroidHost.ScreenOn;
 
-        [Obsolete]
         public bool IsScreenOn => IsInteractive;
     }
 
