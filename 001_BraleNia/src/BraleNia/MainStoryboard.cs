@@ -124,7 +124,7 @@ namespace BraleNia
                 return Task.CompletedTask;
             var shown = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
             page.Root.SizeValue.Changed += () => shown.TrySetResult();
-            return Task.WhenAny(shown.Task, Task.Delay(2000));
+            return shown.Task;
         }
 
         private async Task<After> HandleHomeAsync(IHomePage page, PageChoice choice)
