@@ -212,12 +212,6 @@ namespace Android.Graphics
             var pixels = stream == null ? null : SKBitmap.Decode(stream);
             return pixels == null ? null : new Bitmap(pixels);
         }
-
-        public static Bitmap? DecodeFile(string path)
-        {
-            using var stream = File.OpenRead(path);
-            return DecodeStream(stream);
-        }
     }
 }
 

@@ -219,7 +219,7 @@ namespace Android.Host
         /// <summary>Taps the middle of the view showing the text (or hint), scrolled into sight first.</summary>
         public static bool Tap(string text)
         {
-            var found = Run(() =>
+            return Run(() =>
             {
                 var view = Shown(Content).FirstOrDefault(v => TextOf(v) == text);
                 if (view == null)
@@ -236,7 +236,6 @@ namespace Android.Host
                 TapAt(view.ScreenX + view.Width / 2f, view.ScreenY + view.Height / 2f);
                 return true;
             });
-            return found;
         }
 
         private static void TapAt(float x, float y)
