@@ -92,21 +92,40 @@ public class AppTests : IDisposable
         Assert.Contains("\"Buy/Rent\"", Screen);
     }
 
+    /// <summary>Shows the image to the camera on Home; the book's results page must follow.</summary>
+    private static void ScanSearchesTheBook(SKBitmap image)
+    {
+        var path = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "frame.png");
+        File.WriteAllBytes(path, image.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+        Start();
+        Assert.Contains("CameraScannerWidgetView", Screen);
+        AndroidHost.CameraImage = path;
+        for (var i = 0; i < 100 && !Screen.Contains("Signals and Systems in Practice"); i++)
+            System.Threading.Thread.Sleep(100);
+        Assert.Contains($"\"ISBN {Isbn}\"", Screen);
+    }
+
     [Fact]
     public void J3ACameraFrameWithAnIsbnBarcodeSearchesIt()
     {
         var pixels = new BarcodeWriterPixelData { Format = BarcodeFormat.EAN_13, Options = { Width = 400, Height = 200, Margin = 40 } }.Write(Isbn);
         using var bitmap = new SKBitmap(new SKImageInfo(pixels.Width, pixels.Height, SKColorType.Bgra8888));
         System.Runtime.InteropServices.Marshal.Copy(pixels.Pixels, 0, bitmap.GetPixels(), pixels.Pixels.Length);
-        var image = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "barcode.png");
-        File.WriteAllBytes(image, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+        ScanSearchesTheBook(bitmap);
+    }
 
-        Start();
-        Assert.Contains("CameraScannerWidgetView", Screen);
-        AndroidHost.CameraImage = image;
-        for (var i = 0; i < 50 && !Screen.Contains("Signals and Systems in Practice"); i++)
-            System.Threading.Thread.Sleep(100);
-        Assert.Contains($"\"ISBN {Isbn}\"", Screen);
+    [Fact]
+    public void J3ACameraFrameWithAPrintedIsbnAndNoBarcodeSearchesIt()
+    {
+        using var bitmap = new SKBitmap(640, 480);
+        using (var canvas = new SKCanvas(bitmap))
+        using (var font = new SKFont(SKTypeface.Default, 32))
+        using (var paint = new SKPaint { Color = SKColors.Black })
+        {
+            canvas.Clear(SKColors.White);
+            canvas.DrawText("ISBN 978-0-306-40615-7", 80, 250, font, paint);
+        }
+        ScanSearchesTheBook(bitmap);
     }
 
     [Fact]

@@ -1,14 +1,20 @@
 /*
  * Stand-in for Google Play Services Vision. BarcodeDetector hands the frame's luminance to ZXing.Net
- * and returns each decoded value with four corner points. TextRecognizer finds nothing: no OCR
- * package is served here. MultiDetector joins the results of its detectors.
+ * and returns each decoded value with four corner points. TextRecognizer hands it to RapidOcrNet
+ * (PP-OCRv5 models, loaded once from models/v5 beside the program) and returns one block for each
+ * recognised line. MultiDetector joins the results of its detectors.
  */
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
+using RapidOcrNet;
+using SkiaSharp;
 using ZXing;
+using Path = System.IO.Path;
 
 namespace Android.Gms.Vision
 {
@@ -193,10 +199,29 @@ namespace Android.Gms.Vision.Texts
         public Point[] GetCornerPoints() => _cornerPoints;
     }
 
-    /// <summary>Finds no text: no OCR package is served here.</summary>
     public class TextRecognizer : Detector
     {
-        public override SparseArray Detect(Frame frame) => new SparseArray();
+        private static readonly Lazy<RapidOcr> Ocr = new Lazy<RapidOcr>(() =>
+        {
+            var folder = Path.Combine(AppContext.BaseDirectory, RapidOcr.ModelsFolderName, RapidOcr.ModelsVersion);
+            var ocr = new RapidOcr();
+            ocr.InitModels(Path.Combine(folder, RapidOcr.DefaultDetModelPath), Path.Combine(folder, RapidOcr.DefaultClsModelPath),
+                Path.Combine(folder, RapidOcr.DefaultRecModelPath), Path.Combine(folder, RapidOcr.DefaultKeysFilePath), 0);
+            return ocr;
+        });
+
+        public override SparseArray Detect(Frame frame)
+        {
+            using var bitmap = new SKBitmap(new SKImageInfo(frame.Width, frame.Height, SKColorType.Gray8, SKAlphaType.Opaque));
+            Marshal.Copy(frame.Data, 0, bitmap.GetPixels(), frame.Width * frame.Height);
+            OcrResult found;
+            lock (Ocr)
+                found = Ocr.Value.Detect(bitmap, RapidOcrOptions.Default);
+            var result = new SparseArray();
+            foreach (var block in found.TextBlocks)
+                result.Append(result.Size(), new TextBlock(block.Text, block.BoxPoints.Select(p => new Point(p.X, p.Y)).ToArray()));
+            return result;
+        }
 
         public class Builder
         {

@@ -32,7 +32,7 @@ namespace BraleNia
         {
             set
             {
-                _scanner.ScanMode = value ? CameraScannerWidgetMode.BarcodeOnly : CameraScannerWidgetMode.None;
+                _scanner.ScanMode = value ? CameraScannerWidgetMode.BarcodeAndText : CameraScannerWidgetMode.None;
                 if (value)
                 {
                     _cameraSlot.Widgets = List(_scanner);
