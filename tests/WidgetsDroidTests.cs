@@ -52,7 +52,9 @@ public class WidgetsDroidTests
         TestActivity.Windows = new WindowManager(activity);
         var clicks = 0;
         var closes = 0;
+        var accepted = 0;
         var input = new TextInputWidget { Hint = "ISBN", Size = (200, 40), Y = 100 };
+        input.EditAccepted.Add(() => accepted++);
         var button = new ButtonWidget { Text = "Go", Size = (100, 40), Y = 200, ClickAction = () => clicks++ };
         var root = new RootWidget { Content = new ContainerWidget { Widgets = (input, button) } };
         root.CloseCallback.Add(() => closes++);
@@ -62,7 +64,9 @@ public class WidgetsDroidTests
         Assert.True(AndroidHost.Tap("Go"));
         Assert.True(AndroidHost.Tap("ISBN"));
         AndroidHost.Type("978");
+        AndroidHost.Enter();
         Assert.Equal(1, clicks);
+        Assert.Equal(1, accepted);
         Assert.Equal("978", input.Text);
         AndroidHost.Run(() => input.Text = "979");
         Assert.Contains("TextInputWidgetView 0,100,200,40 \"979\"", AndroidHost.Screen());

@@ -38,7 +38,7 @@ namespace Widgets.Droid
 
         private void TextInputWidgetView_KeyPress(object sender, View.KeyEventArgs e)
         {
-            if (e.KeyCode == Keycode.Enter)
+            if (e.KeyCode == Keycode.Enter && e.Event.Action == KeyEventActions.Down)
             {
                 WidgetValue.Value?.EditAccepted.Fire();
             }

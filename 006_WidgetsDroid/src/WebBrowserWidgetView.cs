@@ -53,7 +53,7 @@ namespace Widgets.Droid
             if(Uri.TryCreate(content, UriKind.Absolute, out _))
                 LoadUrl(content);
             else
-                LoadData(content, null, null);
+                LoadDataWithBaseURL(null, content, "text/html", "utf-8", null);
         }
     }
 }

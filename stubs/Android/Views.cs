@@ -163,7 +163,12 @@ namespace Android.Views
             return OnTouchEvent(new MotionEvent(MotionEventActions.Down, x, y)) ? this : null;
         }
 
-        internal void RaiseKeyPress(Keycode keyCode) => KeyPress?.Invoke(this, new KeyEventArgs(keyCode));
+        /// <summary>A key press reaches the listener twice, as on Android: key down, then key up.</summary>
+        internal void RaiseKeyPress(Keycode keyCode)
+        {
+            KeyPress?.Invoke(this, new KeyEventArgs(new KeyEvent(KeyEventActions.Down, keyCode)));
+            KeyPress?.Invoke(this, new KeyEventArgs(new KeyEvent(KeyEventActions.Up, keyCode)));
+        }
 
         public bool Post(Action action)
         {
@@ -218,12 +223,13 @@ namespace Android.Views
 
         public class KeyEventArgs : EventArgs
         {
-            public KeyEventArgs(Keycode keyCode)
+            public KeyEventArgs(KeyEvent e)
             {
-                KeyCode = keyCode;
+                Event = e;
             }
 
-            public Keycode KeyCode { get; }
+            public KeyEvent Event { get; }
+            public Keycode KeyCode => Event.KeyCode;
             public bool Handled { get; set; }
         }
     }

@@ -82,6 +82,9 @@ namespace Android.Webkit
 
         public void LoadData(string data, string? mimeType, string? encoding) => LoadUrl("data:," + data);
 
+        public void LoadDataWithBaseURL(string? baseUrl, string data, string? mimeType, string? encoding, string? historyUrl) =>
+            LoadUrl(historyUrl ?? "about:blank");
+
         public bool CanGoBack() => _index > 0;
 
         public bool CanGoForward() => _index < _history.Count - 1;
