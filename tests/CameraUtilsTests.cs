@@ -37,5 +37,6 @@ public class CameraUtilsTests
         Assert.Equal(new[] { "9780306406157" }, Isbns(new string[0], "978 0 30 640-615 7"));
         Assert.Empty(Isbns(new string[0], "978030 .... 6406157"));
         Assert.Equal(new[] { "9780306406157" }, Isbns(new string[0], "price 12\n9780306406157"));
+        Assert.Equal(new[] { "080442957X" }, Isbns(new string[0], "ISBN 0-8044-2957-X"));
     }
 }

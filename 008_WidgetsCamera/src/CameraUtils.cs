@@ -96,13 +96,13 @@ namespace Widgets.Camera
         }
 
         /// <summary>
-        /// Enumerates internal list of strings as continuous digits (since OCR might return weird separators in between)
+        /// Enumerates internal list of strings as continuous digits and ISBN-10 check characters X (since OCR might return weird separators in between)
         /// </summary>
         /// <returns>Enumerable of continuous digits as strings</returns>
         public static IEnumerable<string> EnumerateChunks(IEnumerable<string> obj)
         {
             List<char> word = new List<char>();
-            int charsNotMatched = 0; // this is a limit, if there are more than 3 character that are not digits in a row, then we have a break
+            int charsNotMatched = 0; // this is a limit, if there are more than 3 character that are not digits (or X) in a row, then we have a break
             foreach (var item in obj)
             {
                 foreach (var line in item.Split('\n'))
@@ -111,7 +111,7 @@ namespace Widgets.Camera
                     charsNotMatched = 0;
                     foreach (var c in line)
                     {
-                        if (char.IsDigit(c))
+                        if (char.IsDigit(c) || c == 'x' || c == 'X')
                         {
                             if (charsNotMatched > 3 && word.Count > 0)
                             {
