@@ -29,11 +29,15 @@ public class WidgetsExtTests
 
         var centered = Fixed(20, 10, AlignmentType.Center, AlignmentType.Center);
         var right = Fixed(20, 10, AlignmentType.Right, AlignmentType.Stretch);
+        var centeredOver = Fixed(20, 10, AlignmentType.Center | AlignmentType.Overflow);
+        var rightOver = Fixed(20, 10, AlignmentType.Right | AlignmentType.Overflow);
         var overflow = new OverflowWidget { Size = (100, 50) };
-        overflow.Widgets = (centered, right);
+        overflow.Widgets = (centered, right, centeredOver, rightOver);
         Assert.Equal(new Vector2(40, 20), centered.Position);
         Assert.Equal(new Vector2(80, 0), right.Position);
         Assert.Equal(50, right.Height);
+        Assert.Equal(40, centeredOver.X);
+        Assert.Equal(80, rightOver.X);
     }
 
     [Fact]
@@ -99,6 +103,8 @@ public class WidgetsExtTests
         var units = border.OnVisual(100, 50).Cast<ShapeUnit>().ToList();
         Assert.Equal(3, units.Count);
         Assert.Equal(7, units[2].Segments.Count);
+        var round = (ShapeUnit)new BorderWidget { Radius = 30 }.OnVisual(100, 50).Single();
+        Assert.Equal(25, ((Arc)round.Segments.First()).Radius);
         Assert.Empty(new BorderWidget { Padding = 60 }.OnVisual(100, 50));
 
         var image = new ImageWidget { Image = new FakeImage(), ImageAlignment = ImageAlignment.InnerCenter };

@@ -100,11 +100,11 @@ namespace Widgets.Ext
 				var maxWidth = x2 - x1;
 				var maxHeight = y2 - y1;
 				var radius = Radius;
-				if (radius > maxWidth)
+				if (radius > maxWidth / 2)
 				{
 					radius = maxWidth / 2;
 				}
-				if (radius > maxHeight)
+				if (radius > maxHeight / 2)
 				{
 					radius = maxHeight / 2;
 				}

@@ -52,10 +52,10 @@ namespace Widgets.Ext
             foreach (var widget in Widgets)
             {
                 width += widget.Width;
-                height = Math.Max(widget.Height, height);
+                height = Math.Max(widget.Height + widget.Margin.Vertical, height);
             }
             width += Widgets.Count > 1 ? Spacing * (Widgets.Count - 1) : 0f;
-            Size = (width, height);
+            Size = (width, height + Padding.Vertical);
             return this;
         }
     }

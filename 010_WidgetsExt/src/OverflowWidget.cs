@@ -34,6 +34,7 @@ namespace Widgets.Ext {
 					widget.Width = alignmentAreaWidth - margin.Left - margin.Right;
 					break;
 				case AlignmentType.Center:
+				case AlignmentType.Center | AlignmentType.Overflow:
 					widget.X = alignmentAreaStartX + margin.Left + (alignmentAreaWidth - margin.Left - margin.Right) / 2 - widget.Width / 2;
 					break;
 				case AlignmentType.Left:
@@ -41,6 +42,7 @@ namespace Widgets.Ext {
 					widget.X = alignmentAreaStartX + margin.Left;
 					break;
 				case AlignmentType.Right:
+				case AlignmentType.Right | AlignmentType.Overflow:
 					widget.X = alignmentAreaStartX + alignmentAreaWidth - widget.Width - margin.Right;
 					break;
 				case AlignmentType.None:
