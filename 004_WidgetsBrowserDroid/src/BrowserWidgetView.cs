@@ -79,7 +79,7 @@ namespace Widgets.Browser.Droid
 			{
 				ActiveWebView.GoBack();
 			}
-			if (ChildCount > 1)
+			else if (ChildCount > 1)
 			{
 				ActiveWebView.EvaluateJavascript("window.close()", null);
 			}
