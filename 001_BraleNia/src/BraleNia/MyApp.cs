@@ -75,8 +75,9 @@ namespace BraleNia
 
             _storyboard = new MainStoryboard(this, _externalAppService, _cameraPermissionService, toastService, copyPasteService, apiService, storage, _bookshelfModelController, analyticsService, systemActionsService, platformInfo);
 
-            WidgetUtils.Subscribe(_bookshelfModelController.BookCountValue, UpdateBookshelfCounter);
-            WidgetUtils.Subscribe(_activePageValue, UpdateBookshelfCounter);
+            var subscriptions = new Widgets.Utils.CompositeDisposable();
+            WidgetUtils.Subscribe(_bookshelfModelController.BookCountValue, UpdateBookshelfCounter, subscriptions);
+            WidgetUtils.Subscribe(_activePageValue, UpdateBookshelfCounter, subscriptions);
 
             try
             {
@@ -86,6 +87,8 @@ namespace BraleNia
             finally
             {
                 Initialized = false;
+                RootWidgetViewActivity.OnRequestPermissionsResultEvent -= _activityProvider.OnRequestPermissionsResult;
+                subscriptions.Clear();
 
                 _appContext = null;
                 _activity = null;
