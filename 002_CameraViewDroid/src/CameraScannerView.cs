@@ -259,7 +259,12 @@ namespace CameraView.Droid
 		public void SetScanMode(CameraScannerViewMode mode)
 		{
 			_mode = mode;
-			IsOperational = _barcodeDetector.IsOperational;
+			IsOperational = mode switch
+			{
+				CameraScannerViewMode.TextOnly => _textDetector.IsOperational,
+				CameraScannerViewMode.BarcodeAndText => _barcodeAndTextDetector.IsOperational,
+				_ => _barcodeDetector.IsOperational,
+			};
 		}
 
 		public void SetTorch(bool enable)
