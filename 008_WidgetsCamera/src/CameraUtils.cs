@@ -98,7 +98,7 @@ namespace Widgets.Camera
         /// <summary>
         /// Enumerates internal list of strings as continuous digits and ISBN-10 check characters X (since OCR might return weird separators in between)
         /// </summary>
-        /// <returns>Enumerable of continuous digits as strings</returns>
+        /// <returns>Enumerable of continuous digits (and X) as strings</returns>
         public static IEnumerable<string> EnumerateChunks(IEnumerable<string> obj)
         {
             List<char> word = new List<char>();
