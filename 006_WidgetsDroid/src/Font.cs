@@ -23,7 +23,7 @@ namespace Widgets.Droid
             _fontScale = context.Resources.Configuration.FontScale;
             _textView = new TextView(context)
             {
-                LayoutParameters = new global::Android.Views.ViewGroup.LayoutParams(-2, -2)
+                LayoutParameters = new global::Android.Views.ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent)
             };
         }
 

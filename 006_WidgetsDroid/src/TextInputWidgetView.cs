@@ -96,7 +96,7 @@ namespace Widgets.Droid
         private void OnTextColorChanged(RgbaColor value)
         {
             SetTextColor(value.ToAndroidColor());
-            SetHintTextColor(value.WithAlpha((byte)127).ToAndroidColor());
+            SetHintTextColor(value.WithAlpha(127).ToAndroidColor());
         }
 
         private void OnTextSizeChanged(float value)
@@ -135,7 +135,7 @@ namespace Widgets.Droid
             ClearFocus();
             try
             {
-                ((Android.Views.InputMethods.InputMethodManager)Context.GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(WindowToken, 0);
+                ((Android.Views.InputMethods.InputMethodManager)Context.GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
             }
             catch { }
         }

@@ -1,5 +1,5 @@
 /*
- * Stand-in for Android.App and Android.Manifest: activities and their attribute. An activity's
+ * Stand-in for Android.App, Android.Manifest and Android.Resource: activities and their attribute. An activity's
  * content sits in a decor view the size of the screen; Finish takes the activity away, and the run
  * ends when none is left.
  */
@@ -19,6 +19,14 @@ namespace Android
         {
             public const string Camera = "android.permission.CAMERA";
             public const string Internet = "android.permission.INTERNET";
+        }
+    }
+
+    public static class Resource
+    {
+        public static class Style
+        {
+            public const int ThemeDeviceDefaultNoActionBar = 16974121;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace BraleNia
             catch (Exception)
             { }
 
-            SetTheme(16974121);
+            SetTheme(Android.Resource.Style.ThemeDeviceDefaultNoActionBar);
 
             base.OnCreate(savedInstanceState);
 
