@@ -59,20 +59,20 @@ namespace Widgets.Camera.Droid
         private CameraDetectionsResult.TextBlock CreateTextBlock(CameraScannerViewResult.TextBlock source)
         {
             var text = source.Text;
-            var p1 = new Vector2(source.P1.Item1, source.P1.Item2);
-            var p2 = new Vector2(source.P2.Item1, source.P2.Item2);
-            var p3 = new Vector2(source.P3.Item1, source.P3.Item2);
-            var p4 = new Vector2(source.P4.Item1, source.P4.Item2);
+            var p1 = new Vector2(source.P1.x, source.P1.y);
+            var p2 = new Vector2(source.P2.x, source.P2.y);
+            var p3 = new Vector2(source.P3.x, source.P3.y);
+            var p4 = new Vector2(source.P4.x, source.P4.y);
             return new CameraDetectionsResult.TextBlock(text, p1, p2, p3, p4);
         }
 
         private CameraDetectionsResult.Barcode CreateBarcode(CameraScannerViewResult.Barcode source)
         {
             var text = source.Value;
-            var p1 = new Vector2(source.P1.Item1, source.P1.Item2);
-            var p2 = new Vector2(source.P2.Item1, source.P2.Item2);
-            var p3 = new Vector2(source.P3.Item1, source.P3.Item2);
-            var p4 = new Vector2(source.P4.Item1, source.P4.Item2);
+            var p1 = new Vector2(source.P1.x, source.P1.y);
+            var p2 = new Vector2(source.P2.x, source.P2.y);
+            var p3 = new Vector2(source.P3.x, source.P3.y);
+            var p4 = new Vector2(source.P4.x, source.P4.y);
             return new CameraDetectionsResult.Barcode(text, p1, p2, p3, p4);
         }
 

@@ -61,8 +61,8 @@ namespace Widgets.Ext
 		public BorderWidget()
 		{
 			_padding = 0f;
-			FillColorValue = new StyledBindableValue<RgbaColor>(((byte) 0, 0, 0, 0));
-			StrokeColorValue = new StyledBindableValue<RgbaColor>(((byte) 0, 0, 0, 0));
+			FillColorValue = new StyledBindableValue<RgbaColor>((0, 0, 0, 0));
+			StrokeColorValue = new StyledBindableValue<RgbaColor>((0, 0, 0, 0));
 			StrokeThicknessValue = new StyledBindableValue<double>(0);
 			RadiusValue = new StyledBindableValue<double>(0);
 			FillColorValue.Subscribe(InvalidateVisual);
@@ -86,8 +86,7 @@ namespace Widgets.Ext
 
 			for (int i = 0; i < _shadow; i++)
 			{
-				var unit3 = BuildShape(x1 - i * 0.5, y1 + i, x2 + i * 0.5, y2 + i, (0, 0, 0, 12), 0, 0u);
-				yield return unit3;
+				yield return BuildShape(x1 - i * 0.5, y1 + i, x2 + i * 0.5, y2 + i, (0, 0, 0, 12), 0, 0u);
 			}
 			
 			yield return BuildShape(x1, y1, x2, y2, FillColor, StrokeThickness, StrokeColor);

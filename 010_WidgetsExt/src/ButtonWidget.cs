@@ -83,14 +83,14 @@ namespace Widgets.Ext
 			set => BorderStrokeThicknessValue.Value = value;
 		}
 
-		public readonly StyledBindableValue<RgbaColor> BorderStrokeColorValue = new StyledBindableValue<RgbaColor>(((byte) 0, 0, 0, 0));
+		public readonly StyledBindableValue<RgbaColor> BorderStrokeColorValue = new StyledBindableValue<RgbaColor>((0, 0, 0, 0));
 		public RgbaColor BorderStrokeColor
 		{
 			get => BorderStrokeColorValue.Value;
 			set => BorderStrokeColorValue.Value = value;
 		}
 
-		public readonly StyledBindableValue<RgbaColor> BorderFillColorValue = new StyledBindableValue<RgbaColor>(((byte) 0, 0, 0, 0));
+		public readonly StyledBindableValue<RgbaColor> BorderFillColorValue = new StyledBindableValue<RgbaColor>((0, 0, 0, 0));
 		public RgbaColor BorderFillColor
 		{
 			get => BorderFillColorValue.Value;

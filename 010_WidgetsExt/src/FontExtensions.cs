@@ -8,7 +8,7 @@ namespace Widgets.Ext
 		{
 			if (self.Font != null)
 			{
-				self.Size = (Vector2) self.Font.MeasureText(self.Text, self.TextSize);
+				self.Size = self.Font.MeasureText(self.Text, self.TextSize);
 			}
 			return self;
 		}

@@ -10,7 +10,7 @@ namespace Widgets.Ext {
 			get { return PaddingValue.Value; }
 			set { PaddingValue.Value = value; }
 		}
-		public readonly BindableValue<Thickness> PaddingValue = new BindableValue<Thickness>((Thickness)0f);
+		public readonly BindableValue<Thickness> PaddingValue = new BindableValue<Thickness>(0f);
 
 		public OverflowWidget() {
 			WidgetsValue.Changed += Layout;
