@@ -30,7 +30,7 @@ namespace Widgets.Droid
             Gravity = GravityFlags.Top | GravityFlags.Left;
             SetMaxLines(100);
 
-            TextChanged += TextInputWidgetView_TextChanged;
+            TextChanged += TextMultilineInputWidgetView_TextChanged;
             KeyPress += TextMultilineInputWidgetView_KeyPress;
             WidgetValue.Changed += OnWidgetChanged;
         }
@@ -40,7 +40,7 @@ namespace Widgets.Droid
             e.Handled = false;
         }
 
-        private void TextInputWidgetView_TextChanged(object sender, TextChangedEventArgs e)
+        private void TextMultilineInputWidgetView_TextChanged(object sender, TextChangedEventArgs e)
         {
             var widget = WidgetValue.Value;
             if (widget == null)

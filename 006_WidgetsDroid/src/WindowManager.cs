@@ -22,14 +22,14 @@ namespace Widgets.Droid
 
         public void ShowWindow(RootWidget content)
         {
-            var documentRootWidGet = _viewFactory.GetView(content);
+            var rootWidgetView = _viewFactory.GetView(content);
 
             if (_documentView != null)
             {
-                documentRootWidGet.Widget.Size = _documentView.Widget.Size;
+                rootWidgetView.Widget.Size = _documentView.Widget.Size;
             }
 
-            _activity.SetContentView(documentRootWidGet.AndroidView);
+            _activity.SetContentView(rootWidgetView.AndroidView);
 
             if (_documentView != null)
             {
@@ -37,7 +37,7 @@ namespace Widgets.Droid
                 _viewFactory.ReturnView(_documentView);
             }
 
-            _documentView = documentRootWidGet;
+            _documentView = rootWidgetView;
         }
         
         public bool OnKeyDown(Keycode keyCode, KeyEvent e, out bool result)

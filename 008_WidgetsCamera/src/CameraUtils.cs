@@ -35,7 +35,7 @@ namespace Widgets.Camera
                 }
                 return (sum % 11 == 0);
             }
-            if (self.Length == 13 && IsIsbnPrefix13.Any(it=>self.StartsWith(it))) // verify if ISBN-13
+            if (self.Length == 13 && Isbn13Prefixes.Any(it=>self.StartsWith(it))) // verify if ISBN-13
             { 
                 if (!self.ToCharArray().All(char.IsDigit))
                     return false;
@@ -50,7 +50,7 @@ namespace Widgets.Camera
         /// <summary>
         /// Specifies the prefix of ISBN 13 numbers (different than 10 digits)
         /// </summary>
-        static string[] IsIsbnPrefix13 = new string[] { "978","979","290"}; // known prefixes
+        static string[] Isbn13Prefixes = new string[] { "978","979","290"}; // known prefixes
 
         /// <summary>
         /// Joins all strings together

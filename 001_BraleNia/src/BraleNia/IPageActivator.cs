@@ -5,7 +5,7 @@ namespace BraleNia
     {
         IFaqPage ActivateFaqPage();
         ITutorialPage ActivateTutorial();
-        IHomePage ActivateHomePage2();
+        IHomePage ActivateHomePage();
         ISellResultPage ActivateSellResultsPage();
         IBuyResultPage ActivateBuyRentResultsPage();
         IContactPage ActivateContactPage();

@@ -107,7 +107,7 @@ namespace BraleNia
 
         private async Task<IHomePage> ActivateHomeAsync()
         {
-            IHomePage page = _pages.ActivateHomePage2();
+            IHomePage page = _pages.ActivateHomePage();
             page.IgnoredIsbn = _lastScannedIsbn;
             await ShownAsync(page);
             bool granted = await _cameraPermission.RequestPermissionAsync();

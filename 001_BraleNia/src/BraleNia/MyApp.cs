@@ -176,7 +176,7 @@ namespace BraleNia
             return ActivatePage(new TutorialPage(_imageRepository, _fontRepository));
         }
 
-        public IHomePage ActivateHomePage2()
+        public IHomePage ActivateHomePage()
         {
             return ActivatePage(new HomePage(_imageRepository, _fontRepository));
         }
