@@ -64,7 +64,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J1StartShowsTheFirstPageAndBackOnHomeEndsTheRun()
+    public void StartShowsTheFirstPageAndBackOnHomeEndsTheRun()
     {
         Start(tutorial: true);
         Assert.Equal("RootWidgetViewActivity", AndroidHost.TopActivity.GetType().Name);
@@ -78,7 +78,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J2TutorialStepsLeadHomeOnTheFirstStartOnly()
+    public void TutorialStepsLeadHomeOnTheFirstStartOnly()
     {
         Start(tutorial: true);
         Assert.Contains("Step 1 of 3", Screen);
@@ -106,7 +106,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J3ACameraFrameWithAnIsbnBarcodeSearchesIt()
+    public void ACameraFrameWithAnIsbnBarcodeSearchesIt()
     {
         var pixels = new BarcodeWriterPixelData { Format = BarcodeFormat.EAN_13, Options = { Width = 400, Height = 200, Margin = 40 } }.Write(Isbn);
         using var bitmap = new SKBitmap(new SKImageInfo(pixels.Width, pixels.Height, SKColorType.Bgra8888));
@@ -115,7 +115,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J3ACameraFrameWithAPrintedIsbnAndNoBarcodeSearchesIt()
+    public void ACameraFrameWithAPrintedIsbnAndNoBarcodeSearchesIt()
     {
         using var bitmap = new SKBitmap(640, 480);
         using (var canvas = new SKCanvas(bitmap))
@@ -129,7 +129,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J3ARefusedCameraGivesAToastAndTheWayToTheAppsSettings()
+    public void ARefusedCameraGivesAToastAndTheWayToTheAppsSettings()
     {
         Start(tutorial: true);
         AndroidHost.GrantPermissions = false;
@@ -143,7 +143,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J4AnInvalidIsbnGivesAToastAndStaysHome()
+    public void AnInvalidIsbnGivesAToastAndStaysHome()
     {
         Start();
         Search("9780306406158");
@@ -152,7 +152,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J5BuyResultsShowTheBookAndItsOffersCheapestFirst()
+    public void BuyResultsShowTheBookAndItsOffersCheapestFirst()
     {
         Start();
         Search("978-0-306-40615-7");
@@ -165,7 +165,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J5AnUnknownBookOrNoServerGivesAToastAndStaysHome()
+    public void AnUnknownBookOrNoServerGivesAToastAndStaysHome()
     {
         Start();
         Search("9781234567897");
@@ -179,7 +179,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J6SellResultsShowTheSellOffersHighestFirst()
+    public void SellResultsShowTheSellOffersHighestFirst()
     {
         Start();
         Search("0306406152", "Sell");
@@ -188,7 +188,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J7AnOfferShowsTheVendorsPageAndBackReturns()
+    public void AnOfferShowsTheVendorsPageAndBackReturns()
     {
         Start();
         Search(Isbn);
@@ -199,7 +199,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J8TheBookshelfKeepsBooksOverARestartAndSearchesThemAgain()
+    public void TheBookshelfKeepsBooksOverARestartAndSearchesThemAgain()
     {
         Start();
         Search(Isbn);
@@ -221,7 +221,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J9FaqShowsQuestionsAndAnswersAndBackReturns()
+    public void FaqShowsQuestionsAndAnswersAndBackReturns()
     {
         Start();
         Tap("FAQ");
@@ -232,7 +232,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J10EmailHandsTheMessageWithTheVersionsToTheMailApp()
+    public void EmailHandsTheMessageWithTheVersionsToTheMailApp()
     {
         Start();
         Tap("Contact");
@@ -248,7 +248,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J11TappingTheIsbnCopiesIt()
+    public void TappingTheIsbnCopiesIt()
     {
         Start();
         Search(Isbn, "Sell");
@@ -258,7 +258,7 @@ public class AppTests : IDisposable
     }
 
     [Fact]
-    public void J12PageViewsAndSearchesAreTracked()
+    public void PageViewsAndSearchesAreTracked()
     {
         Start();
         Search(Isbn, "Sell");
